@@ -141,10 +141,10 @@ namespace JALRITIA.Logs {
                     break;
                 case "filename": {
                         // A value that names an existing file is used as is. Otherwise it is
-                        // placed under HOME\logs and its folder is created during the load.
+                        // placed under HOME/logs and its folder is created during the load.
                         FileInfo file = new FileInfo(value);
                         if (!file.Exists) {
-                            file = new FileInfo(LoggerManager.HOME + "logs\\" + value);
+                            file = new FileInfo(LoggerManager.HOME + "logs" + Path.DirectorySeparatorChar + value);
                             DirectoryInfo dir = file.Directory;
                             if (!dir.Exists) dir.Create();
                         }

@@ -61,9 +61,9 @@ namespace JALRITIA.Logs{
             // HOME is the folder of the process's main module, not the working directory, so
             // log.ini and the relative "logs" folder are looked up next to the executable.
             DirectoryInfo physiFolder = new FileInfo(Process.GetCurrentProcess().MainModule.FileName).Directory;
-            // HOME keeps a trailing backslash because callers append file names to it directly,
-            // e.g. HOME + "log.ini".
-            HOME = physiFolder.FullName + "\\";
+            // HOME keeps a trailing directory separator because callers append file names to it
+            // directly, e.g. HOME + "log.ini".
+            HOME = physiFolder.FullName + Path.DirectorySeparatorChar;
             // Calling Init again replaces both the appender array and the root appender. Loggers
             // created earlier keep the arrays they were given.
             appenders = LoggerConfiguration.Init(ref rootAppender);
