@@ -125,7 +125,7 @@ namespace JALRITIA.Logs {
             foreach (FileInfo f in fs) {
                 if (!reg.IsMatch(f.Name))continue;
                 int index = f.Name.LastIndexOf('.');
-                if (index == -1 || index == f.Length - 1) continue;
+                if (index == -1 || index == f.Name.Length - 1) continue;
                 string _index = f.Name.Substring(index + 1);
                 if (int.TryParse(_index, out index)) {
                     if (max <= index) max = index + 1;

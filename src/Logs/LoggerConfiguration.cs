@@ -74,11 +74,13 @@ namespace JALRITIA.Logs {
                         if (appender == null) appender = new Appender();
                         appender.Type = (AppenderType)filetype;
                         switch (appender.Type) {
-                            case AppenderType.Daily: { //按天来创建文件
-                                    // Daily: "Daily[,datePattern[,max]]". The pattern defaults to
-                                    // "yyyy-MM-dd" and max defaults to 365 when it is missing,
+                            case AppenderType.Daily: //按天来创建文件
+                            case AppenderType.Hour: { //按小时来创建文件
+                                    // Daily: "Daily[,datePattern[,max]]", Hour the same. The
+                                    // pattern defaults to "yyyy-MM-dd" ("yyyy-MM-dd-HH" by the
+                                    // hour) and max defaults to 365 when it is missing,
                                     // unreadable or not positive.
-                                    if (type.Length < 2) appender.TypeValue = "yyyy-MM-dd";
+                                    if (type.Length < 2) appender.TypeValue = appender.Type == AppenderType.Hour ? "yyyy-MM-dd-HH" : "yyyy-MM-dd";
                                     else appender.TypeValue = type[1].Trim();
                                     int timeval;
                                     if (type.Length < 3) timeval = 365;
@@ -114,9 +116,8 @@ namespace JALRITIA.Logs {
                     }
                     break;
                 case "format": {
-                        // Level, type, method and line always start out enabled, so listing them
-                        // only restates the default. Only the time and file name are opt-in.
-                        AppendFormater format = new AppendFormater { LevelEnabled = true, TypeNameEnabled = true, MethodEnabled = true, LineEnabled = true };
+                        // Every field starts out hidden and is shown only when it is listed.
+                        AppendFormater format = new AppendFormater();
                         string[] formats = value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                         foreach (string f in formats) {
                             string v = f.Trim();
@@ -190,7 +191,12 @@ namespace JALRITIA.Logs {
                 Appender appender;
                 // When the root names no appender, or an unknown one, it writes to the console
                 // with time, level, type, method and line.
-                if (root.OutKey == null || !appenders.TryGetValue(root.OutKey, out appender)) {
+                if (root.OutKey != null && appenders.TryGetValue(root.OutKey, out appender)) {
+                    // The root's level holds for the appender it names, until a logger line below
+                    // sets that appender's level.
+                    appender.Level = root.Level;
+                }
+                else {
                     appender = new Appender {  //如果没有指定出口，则已控制台为出口
                         Type = AppenderType.Console,
                         Level = root.Level,
@@ -226,7 +232,8 @@ namespace JALRITIA.Logs {
                 pair.Key.Namespaces = pair.Value.ToArray();
                 switch (pair.Key.Type) {
                     case AppenderType.Daily:
-                        // Daily starts counting from the number of files already matching
+                    case AppenderType.Hour:
+                        // Daily and Hour start counting from the number of files already matching
                         // "name.*", so a restart carries on where it left off.
                         pair.Key.Now = Appender.GetNowFiles_Daily(pair.Key.FileName).Length;
                         break;

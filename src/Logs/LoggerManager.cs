@@ -67,6 +67,8 @@ namespace JALRITIA.Logs{
             // Calling Init again replaces both the appender array and the root appender. Loggers
             // created earlier keep the arrays they were given.
             appenders = LoggerConfiguration.Init(ref rootAppender);
+            // The new appenders get the formatter already set.
+            if (filenameFormator != null) FileNameFormater = filenameFormator;
         }
 
         /// <summary>

@@ -105,6 +105,7 @@ namespace JALRITIA.Logs
                                 WriteConsole(item.Key, item.Value);
                                 break;
                             case AppenderType.Daily:
+                            case AppenderType.Hour:
                                 WriteDaily(item.Key, item.Value);
                                 break;
                             case AppenderType.Size:
@@ -141,19 +142,21 @@ namespace JALRITIA.Logs
             }
         }
         /// <summary>
-        /// 判断是不是同一天
+        /// 判断是不是同一天（按小时时判断是不是同一小时）
         /// </summary>
         /// <param name="d1"></param>
         /// <param name="d2"></param>
+        /// <param name="hour">是否按小时</param>
         /// <returns></returns>
-        private static bool OneDay(DateTime d1, DateTime d2)
+        private static bool OneDay(DateTime d1, DateTime d2, bool hour)
         {
-            // Compares calendar dates only. Times on the same date count as one day.
-            return d1.Year == d2.Year && d1.Month == d2.Month && d1.Day == d2.Day;
+            // Compares calendar dates only, and the hour too when hour is set. Times on the same
+            // date (or in the same hour) count as one day.
+            return d1.Year == d2.Year && d1.Month == d2.Month && d1.Day == d2.Day && (!hour || d1.Hour == d2.Hour);
         }
 
         /// <summary>
-        /// 日期测略写文本
+        /// 日期测略写文本（按天或按小时）
         /// </summary>
         /// <param name="appender"></param>
         /// <param name="ds"></param>
@@ -182,7 +185,7 @@ namespace JALRITIA.Logs
                 //是否需要重新创建日志文件
                 if (file.Exists)
                 {
-                    if (!OneDay(file.CreationTime, now))
+                    if (!OneDay(file.CreationTime, now, appender.Type == AppenderType.Hour))
                     {
                         //开始处理上一天没有写完的数据
                         var data = ds.First;
@@ -198,7 +201,7 @@ namespace JALRITIA.Logs
                                 {
                                     if (appender.IsEnable(data.Value.Level))
                                     {
-                                        if (OneDay(data.Value.Time, file.CreationTime))
+                                        if (OneDay(data.Value.Time, file.CreationTime, appender.Type == AppenderType.Hour))
                                         {
                                             writer.WriteLine(appender.DataFormat(data.Value));
                                             preDels.AddLast(data);
@@ -316,9 +319,10 @@ namespace JALRITIA.Logs
                     file.Create().Close();
                     file.CreationTime = DateTime.Now;
                 }
-                // Now is the next numeric suffix used for rolled files.
+                // Now is the next numeric suffix used for rolled files. A file that is already full
+                // is rolled before anything is written.
                 int now = appender.Now;
-                bool flag = false;
+                bool flag = size <= 0;
                 //开始写操作
                 foreach (var data in ds)
                 {
@@ -379,6 +383,8 @@ namespace JALRITIA.Logs
                         } while (idx != buf.Length);
                     }
                 }
+                // The next batch goes on from the number reached here.
+                appender.Now = now;
             }
             finally
             {
