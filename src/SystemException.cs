@@ -10,7 +10,7 @@ namespace JALRITIA
         /// <summary>
         /// 最小Code
         /// </summary>
-        public const int MIN_CODE = int.MaxValue;
+        public const int MIN_CODE = -int.MaxValue;
         /// <summary>
         /// 最大Code
         /// </summary>
@@ -18,7 +18,7 @@ namespace JALRITIA
         /// <summary>
         /// 错误代码
         /// </summary>
-        public const int CODE = int.MaxValue;
+        public const int CODE = -int.MaxValue;
 
         protected SystemException(int errorCode)
             : base()
@@ -45,9 +45,8 @@ namespace JALRITIA
 
         private void InitCode(int code)
         {
-            // With MIN_CODE at int.MaxValue and MAX_CODE at -1000, no code passes this check, so
-            // every constructor, including the public ones using CODE, throws an
-            // ArgumentException.
+            // Codes must lie between -int.MaxValue and -1000. Any other code makes the constructor
+            // itself throw an ArgumentException.
             if (code < MIN_CODE || code > MAX_CODE)
             {
                 throw new ArgumentException("Code must between " + MIN_CODE + " and " + MAX_CODE);

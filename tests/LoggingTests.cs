@@ -37,12 +37,21 @@ namespace JALRITIA.Tests
             return Path.Combine(dir, name);
         }
 
+        /// <summary>
+        /// The file's text, or empty while it is missing or locked by the writer thread.
+        /// </summary>
         private static string Read(string file)
         {
-            if (!File.Exists(file)) return string.Empty;
-            using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            try
             {
-                return reader.ReadToEnd();
+                using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                {
+                    return reader.ReadToEnd();
+                }
+            }
+            catch (IOException)
+            {
+                return string.Empty;
             }
         }
 

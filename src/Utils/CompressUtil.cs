@@ -81,9 +81,8 @@ namespace JALRITIA.Utils {
             if (same) destFileName = destFileName + ".tmp";
             DirectoryInfo dir = new FileInfo(destFileName).Directory;
             if (!dir.Exists) dir.Create();
-            // File.OpenWrite does not truncate, so a longer existing file keeps its old tail past
-            // the new data.
-            GZipStream outputStream = new GZipStream(File.OpenWrite(destFileName), CompressionMode.Compress);
+            // File.Create truncates, so a longer existing file keeps none of its old content.
+            GZipStream outputStream = new GZipStream(File.Create(destFileName), CompressionMode.Compress);
             FileStream inputStream = File.OpenRead(srcFileName);
             try {
                 byte[] bs = new byte[1024];
@@ -114,7 +113,7 @@ namespace JALRITIA.Utils {
             if (same) destFileName = destFileName + ".tmp";
             DirectoryInfo dir = new FileInfo(destFileName).Directory;
             if (!dir.Exists) dir.Create();
-            FileStream outputStream = File.OpenWrite(destFileName);
+            FileStream outputStream = File.Create(destFileName);
             FileStream _inputStream = File.OpenRead(srcFileName);
             GZipStream inputStream = new GZipStream(_inputStream, CompressionMode.Decompress);
             try {

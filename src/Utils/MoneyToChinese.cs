@@ -14,7 +14,7 @@ namespace JALRITIA.Utils
         /// Collapses runs of zeros to a single zero, keeps a group letter when its group has
         /// digits, and drops leading zeros and zeros at the end.
         /// </summary>
-        private const String PATTERN = @"((?<=-|^)[^1-9]*)|((?'z'0)[0A-F]*((?=[1-9])|(?'-z'(?=[G-M\.]|$))))|((?'b'[G-M])(?'z'0)[0A-M]*((?=[1-9])|(?'-z'(?=[\.]|$))))";
+        private const String PATTERN = @"((?<=-|^)[^-1-9]*)|((?'z'0)[0A-F]*((?=[1-9])|(?'-z'(?=[G-M\.]|$))))|((?'b'[G-M])(?'z'0)[0A-M]*((?=[1-9])|(?'-z'(?=[\.]|$))))";
         private const String REPLACEMENT = @"${b}${z}";
         private const String MONEY_CHINESES = "负圆空零壹贰叁肆伍陆柒捌玖空空空空空空空厘分角拾佰仟萬億兆京垓秭穰";
         private const String MONEY_CHINESE_FORMAT = "{0}{1}空{2}空空空空空空空{3}";
