@@ -156,11 +156,13 @@ namespace JALRITIA.Tests
         public void L3_SizeFileRollsFromAFullFileAndKeepsMax()
         {
             string file = LogFile("size.log");
+            File.WriteAllText(file + ".1", "old line\n");
             File.WriteAllText(file, new string('x', 1023) + "\n");
             Configure(FileAppender("size", "Size,1K,3"));
             Log.Info("after-full");
             Assert.True(WaitFor(() => Read(file).Contains("after-full")));
-            Assert.Equal(1024, new FileInfo(file + ".1").Length);
+            Assert.Equal("old line\n", Read(file + ".1"));
+            Assert.Equal(1024, new FileInfo(file + ".2").Length);
 
             for (int i = 0; i < 200; i++)
             {
