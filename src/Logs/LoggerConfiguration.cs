@@ -191,12 +191,7 @@ namespace JALRITIA.Logs {
                 Appender appender;
                 // When the root names no appender, or an unknown one, it writes to the console
                 // with time, level, type, method and line.
-                if (root.OutKey != null && appenders.TryGetValue(root.OutKey, out appender)) {
-                    // The root's level holds for the appender it names, until a logger line below
-                    // sets that appender's level.
-                    appender.Level = root.Level;
-                }
-                else {
+                if (root.OutKey == null || !appenders.TryGetValue(root.OutKey, out appender)) {
                     appender = new Appender {  //如果没有指定出口，则已控制台为出口
                         Type = AppenderType.Console,
                         Level = root.Level,
@@ -208,6 +203,11 @@ namespace JALRITIA.Logs {
                              LineEnabled=true
                         }
                     };
+                }
+                else {
+                    // The root's level holds for the appender it names, until a logger line below
+                    // sets that appender's level.
+                    appender.Level = root.Level;
                 }
                 // The root may share an instance with a namespace appender, so messages for that
                 // namespace reach that instance twice.
