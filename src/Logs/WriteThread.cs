@@ -180,12 +180,14 @@ namespace JALRITIA.Logs
             try
             {
                 DateTime now = DateTime.Now;
+                //按小时还是按天
+                bool hour = appender.Type == AppenderType.Hour;
                 //用于确定是否真的写文件
                 bool flag = false;
                 //是否需要重新创建日志文件
                 if (file.Exists)
                 {
-                    if (!OneDay(file.CreationTime, now, appender.Type == AppenderType.Hour))
+                    if (!OneDay(file.CreationTime, now, hour))
                     {
                         //开始处理上一天没有写完的数据
                         var data = ds.First;
@@ -201,7 +203,7 @@ namespace JALRITIA.Logs
                                 {
                                     if (appender.IsEnable(data.Value.Level))
                                     {
-                                        if (OneDay(data.Value.Time, file.CreationTime, appender.Type == AppenderType.Hour))
+                                        if (OneDay(data.Value.Time, file.CreationTime, hour))
                                         {
                                             writer.WriteLine(appender.DataFormat(data.Value));
                                             preDels.AddLast(data);
