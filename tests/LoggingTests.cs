@@ -150,6 +150,17 @@ namespace JALRITIA.Tests
             Assert.Contains("first", Read(file + "." + yesterday.ToString("yyyy-MM-dd")));
             Assert.False(File.Exists(file + ".2000-01-01"));
             Assert.True(File.Exists(file + ".2000-01-02"));
+
+            // With max 1 only the new day's file stays.
+            string one = LogFile("one.log");
+            Configure(FileAppender("one", "Daily,yyyy-MM-dd,1"));
+            Log.Info("first");
+            Assert.True(WaitFor(() => Read(one).Contains("first")));
+            File.SetCreationTime(one, yesterday);
+            Log.Info("second");
+            Assert.True(WaitFor(() => Read(one).Contains("second")));
+            Assert.DoesNotContain("first", Read(one));
+            Assert.Single(Directory.GetFiles(Path.GetDirectoryName(one), "one.log*"));
         }
 
         [Fact]
@@ -173,6 +184,16 @@ namespace JALRITIA.Tests
             Assert.Equal(1024, new FileInfo(file + ".2").Length);
             Assert.Contains("line 1", Read(file + ".2"));
             Assert.False(File.Exists(file + ".3"));
+
+            // A Size appender named only by the root also goes on after the numbered files.
+            string root = LogFile("root.log");
+            File.WriteAllText(root + ".1", "old line\n");
+            File.WriteAllText(root, new string('x', 1023) + "\n");
+            Configure("rootLogger=INFO,root", "appender.root.type=Size,1K,3", "appender.root.filename=root.log", "appender.root.format=level");
+            Log.Info("after-full");
+            Assert.True(WaitFor(() => Read(root).Contains("after-full")));
+            Assert.Equal(1024, new FileInfo(root + ".2").Length);
+            Assert.False(File.Exists(root + ".0"));
         }
 
         [Fact]

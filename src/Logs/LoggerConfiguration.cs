@@ -208,6 +208,8 @@ namespace JALRITIA.Logs {
                     // The root's level holds for the appender it names, until a logger line below
                     // sets that appender's level.
                     appender.Level = root.Level;
+                    // Size continues after the highest numeric suffix already on disk, as below.
+                    if (appender.Type == AppenderType.Size) appender.Now = Appender.GetNextIndex_Size(appender.FileName);
                 }
                 // The root may share an instance with a namespace appender, so messages for that
                 // namespace reach that instance twice.

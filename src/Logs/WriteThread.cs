@@ -243,8 +243,9 @@ namespace JALRITIA.Logs
                             formatter = DEFAULT_DATE_FORMATER;
                         }
                         // The old file name gains its creation date as a suffix, using TypeValue
-                        // as the format when it is a string and "yyyy-MM-dd" otherwise.
-                        file.MoveTo(file.FullName + "." + file.CreationTime.ToString(formatter));
+                        // as the format when it is a string and "yyyy-MM-dd" otherwise. With max 1
+                        // the cleanup above has already deleted it, and nothing is left to rename.
+                        if (File.Exists(file.FullName)) file.MoveTo(file.FullName + "." + file.CreationTime.ToString(formatter));
                         //清理完后重新获取
                         file = new FileInfo(appender.FileName);
                         flag = true;
