@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using JALRITIA.Logs;
 using Xunit;
@@ -161,6 +162,14 @@ namespace JALRITIA.Tests
             Assert.True(WaitFor(() => Read(one).Contains("second")));
             Assert.DoesNotContain("first", Read(one));
             Assert.Single(Directory.GetFiles(Path.GetDirectoryName(one), "one.log*"));
+
+            // A file that can't be written, here a folder, loses its lines but not the writer.
+            Directory.CreateDirectory(LogFile("blocked.log"));
+            Configure(FileAppender("blocked", "Daily"));
+            Log.Info("lost");
+            Configure(FileAppender("one", "Daily"));
+            Log.Info("third");
+            Assert.True(WaitFor(() => Read(one).Contains("third")));
         }
 
         [Fact]
@@ -261,12 +270,17 @@ namespace JALRITIA.Tests
         {
             string before = LogFile("before.log");
             string after = LogFile("after.log");
-            Configure(FileAppender("before", "Daily"));
+            Configure(new[] { "rootLogger=INFO" }.Concat(FileAppender("before", "Daily")).ToArray());
             Log.Info("to-before");
             Assert.True(WaitFor(() => Read(before).Contains("to-before")));
-            Configure(FileAppender("after", "Daily"));
-            Log.Info("to-after");
-            Assert.True(WaitFor(() => Read(after).Contains("to-after")));
+            using (ConsoleCapture console = new ConsoleCapture())
+            {
+                // The new ini has no rootLogger line, so the console root is gone too.
+                Configure(FileAppender("after", "Daily"));
+                Log.Info("to-after");
+                Assert.True(WaitFor(() => Read(after).Contains("to-after")));
+                Assert.DoesNotContain("to-after", console.Output.ToString());
+            }
             Assert.DoesNotContain("to-after", Read(before));
         }
 

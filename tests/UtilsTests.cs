@@ -54,6 +54,7 @@ namespace JALRITIA.Tests
         {
             Assert.Equal("Q6a=", Coder64.Encode("hi"));
             Assert.Equal("hi", Coder64.Decode("Q6a="));
+            Assert.Equal("", Coder64.Encode(""));
             byte[] three = { 1, 2, 3 };
             for (int n = 1; n <= 3; n++)
             {
@@ -136,6 +137,7 @@ namespace JALRITIA.Tests
             Assert.Equal("1.5 KiB", ToolUtils.FormatByteSize(1536, false));
             Assert.Equal("512 B", ToolUtils.FormatByteSize(512, false));
             Assert.Equal("1s234ms", ToolUtils.FormatTime(12345678, 2, 0));
+            Assert.Equal("1s234ms567800ns", ToolUtils.FormatTime(12345678, 3, 0));
             long ticks = new DateTime(2020, 1, 1, 8, 0, 0).Ticks;
             Assert.Equal(1577836800000L, ToolUtils.CShapTicksToJavaMillisecond(ticks));
             Assert.Equal(ticks, ToolUtils.JavaMillisecondToCShapTicks(1577836800000L));

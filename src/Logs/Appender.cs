@@ -135,11 +135,11 @@ namespace JALRITIA.Logs {
         }
 
         /// <summary>
-        /// The hash follows the formatted file name, so it can change over time while the appender
-        /// is used as a dictionary key.
+        /// The hash follows the configured file name, not the formatted one, so it stays the same
+        /// while the appender is used as a dictionary key.
         /// </summary>
         public override int GetHashCode() {
-            if (FileName != null) return FileName.GetHashCode();
+            if (fileName != null) return fileName.GetHashCode();
             return string.Empty.GetHashCode();
         }
 

@@ -165,8 +165,9 @@ namespace JALRITIA.Logs {
             Data root = null;
             List<Data> loggers = new List<Data>();
             Dictionary<string, Appender> appenders = new Dictionary<string, Appender>();
-            // Without log.ini there is no root appender and no appenders, so loggers write
-            // nowhere.
+            // Without log.ini, or without a rootLogger line, there is no root appender, and
+            // without log.ini no appenders either, so loggers write nowhere.
+            rootAppender = null;
             if (!File.Exists(LoggerManager.HOME + "log.ini"))
                 return new Appender[0];
             JALRITIA.Utils.PropertiesLoader loader = new JALRITIA.Utils.PropertiesLoader();

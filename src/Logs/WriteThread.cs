@@ -48,8 +48,14 @@ namespace JALRITIA.Logs
         /** 关闭线程 **/
         public static void Close()
         {
-            // Closes the wait handle. The loop only sees Closed after its next wake-up.
-            Closed = true;
+            // Wakes the thread, which writes what is queued and then ends. The wait handle is
+            // closed only after that, and later writes are dropped.
+            lock (locker)
+            {
+                Closed = true;
+                mre.Set();
+            }
+            thread.Join();
             mre.Close();
         }
 
@@ -64,6 +70,7 @@ namespace JALRITIA.Logs
             // while the lock is still held.
             lock (locker)
             {
+                if (Closed) return;
                 LinkedList<BufferData> datas;
                 if (!WriteThread.datas.TryGetValue(appender, out datas))
                 {
@@ -79,11 +86,15 @@ namespace JALRITIA.Logs
         /** 写线程线程执行的操作 **/
         private static void DoWrite()
         {
-            while (!Closed)
+            // Read with the swap under the lock, so that what was queued before Close is written
+            // before the thread ends.
+            bool closed = false;
+            while (!closed)
             {
                 Dictionary<Appender, LinkedList<BufferData>> datas = null;
                 lock (locker)
                 {
+                    closed = Closed;
                     if (WriteThread.datas.Count > 0)
                     {
                         // The queue is swapped out under the lock so that file writing happens
@@ -99,23 +110,29 @@ namespace JALRITIA.Logs
                     //有数据就开始写。
                     foreach (var item in datas)
                     {
-                        switch (item.Key.Type)
+                        // A failed write, such as on a locked file, loses this appender's lines of
+                        // the batch but not the thread.
+                        try
                         {
-                            case AppenderType.Console:
-                                WriteConsole(item.Key, item.Value);
-                                break;
-                            case AppenderType.Daily:
-                            case AppenderType.Hour:
-                                WriteDaily(item.Key, item.Value);
-                                break;
-                            case AppenderType.Size:
-                                WriteSize(item.Key, item.Value);
-                                break;
+                            switch (item.Key.Type)
+                            {
+                                case AppenderType.Console:
+                                    WriteConsole(item.Key, item.Value);
+                                    break;
+                                case AppenderType.Daily:
+                                case AppenderType.Hour:
+                                    WriteDaily(item.Key, item.Value);
+                                    break;
+                                case AppenderType.Size:
+                                    WriteSize(item.Key, item.Value);
+                                    break;
+                            }
                         }
+                        catch { }
                     }
                 }
                 //没有数据或者写操作已经完成就在这里休眠等待
-                mre.WaitOne();
+                if (!closed) mre.WaitOne();
             }
         }
         private static Mutex GetMutex(string fileName)
@@ -284,6 +301,7 @@ namespace JALRITIA.Logs
                     try
                     { mutex.ReleaseMutex(); }
                     catch { }
+                    mutex.Close();
                 }
             }
         }
@@ -396,6 +414,7 @@ namespace JALRITIA.Logs
                     try
                     { mutex.ReleaseMutex(); }
                     catch { }
+                    mutex.Close();
                 }
             }
         }

@@ -63,12 +63,12 @@ namespace JALRITIA.Utils
             {
                 throw new ArgumentException("srcDigits must with members:64.");
             }
-            if (startIndex < 0 || endIndex < 0 || endIndex <= startIndex)
+            if (startIndex < 0 || endIndex < 0 || endIndex < startIndex)
             {
                 throw new IndexOutOfRangeException("offset or length error.");
             }
-            // An endIndex past the buffer is clamped rather than rejected. An empty range is
-            // rejected because endIndex must be greater than startIndex.
+            // An endIndex past the buffer is clamped rather than rejected. An empty range gives
+            // empty output.
             if (endIndex > inbuf.Length)
             {
                 endIndex = inbuf.Length;
@@ -148,8 +148,8 @@ namespace JALRITIA.Utils
             {
                 throw new ArgumentException("digits must with members:256. You can use Coder64.format(srcDigits) to get it.");
             }
-            // Whole 4-symbol groups give 3 bytes each. A trailing group shorter than 4 adds
-            // nothing to the length, and input under 4 symbols returns the input array itself.
+            // Whole 4-symbol groups give 3 bytes each. A trailing group shorter than 4 is not
+            // read, and input under 4 symbols returns the input array itself.
             int res_length = (endIndex - startIndex) / 4 * 3;
             if (res_length == 0)
             {
@@ -168,7 +168,7 @@ namespace JALRITIA.Utils
             byte[] res = new byte[res_length];
             int i = startIndex;
             int resIdx = 0;
-            for (int l = endIndex - startIndex; l > 0; l -= 4)
+            for (int l = endIndex - startIndex; l >= 4; l -= 4)
             {
                 byte b0 = digits[inbuf[i++] & 0xff];
                 byte b1 = digits[inbuf[i++] & 0xff];

@@ -81,9 +81,10 @@ namespace JALRITIA.Utils {
             if (same) destFileName = destFileName + ".tmp";
             DirectoryInfo dir = new FileInfo(destFileName).Directory;
             if (!dir.Exists) dir.Create();
+            // The source is opened first, so a missing one leaves no destination stream open.
+            FileStream inputStream = File.OpenRead(srcFileName);
             // File.Create truncates, so a longer existing file keeps none of its old content.
             GZipStream outputStream = new GZipStream(File.Create(destFileName), CompressionMode.Compress);
-            FileStream inputStream = File.OpenRead(srcFileName);
             try {
                 byte[] bs = new byte[1024];
                 int length;
@@ -113,8 +114,8 @@ namespace JALRITIA.Utils {
             if (same) destFileName = destFileName + ".tmp";
             DirectoryInfo dir = new FileInfo(destFileName).Directory;
             if (!dir.Exists) dir.Create();
-            FileStream outputStream = File.Create(destFileName);
             FileStream _inputStream = File.OpenRead(srcFileName);
+            FileStream outputStream = File.Create(destFileName);
             GZipStream inputStream = new GZipStream(_inputStream, CompressionMode.Decompress);
             try {
                 UnGZip(inputStream, outputStream);

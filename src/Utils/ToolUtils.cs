@@ -47,9 +47,10 @@ namespace JALRITIA.Utils {
         public static string FormatTime(long ticks, int c, int mu) {
             long[] v = new long[6];
             int counter = 0;
-            v[counter] = ticks % 10000L;
-            // Worked example: 12345678 ticks gives 5678, 234 and 1, with counter 2. With c = 2 and
-            // mu = 0 the result is "1s234ms".
+            // A tick is 100 nanoseconds.
+            v[counter] = ticks % 10000L * 100L;
+            // Worked example: 12345678 ticks gives 567800, 234 and 1, with counter 2. With c = 2
+            // and mu = 0 the result is "1s234ms".
             if ((ticks = ticks / 10000L) > 0) {
                 v[++counter] = ticks % 1000L;
                 if ((ticks = ticks / 1000L) > 0) {
