@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using JALRITIA.Logs;
 using JALRITIA.Utils;
 
@@ -29,7 +30,7 @@ namespace JALRITIA
             // All earlier entries are dropped first, so a reload mirrors only the file that was
             // read.
             this.datas.Clear();
-            using (ConfigLineReader reader = new ConfigLineReader(filePath))
+            using (StreamReader reader = new StreamReader(filePath))
             {
                 string line;
                 while ((line = reader.ReadLine()) != null)
@@ -59,7 +60,7 @@ namespace JALRITIA
         {
             // Writes one key=value line per entry. Comments and blank lines from the file read
             // earlier are not reproduced.
-            using (ConfigLineWriter writer = new ConfigLineWriter(filePath))
+            using (StreamWriter writer = new StreamWriter(filePath))
             {
                 foreach (var item in datas)
                 {
