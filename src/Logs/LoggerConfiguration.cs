@@ -55,7 +55,7 @@ namespace JALRITIA.Logs {
             // Properties for one key can come in any order. The first one creates the appender and
             // later ones fill in the same instance.
             bool flag = appenders.TryGetValue(ap, out appender);
-            appender = SetP(appender, p, value);
+            appender = SetProperty(appender, p, value);
             if (!flag) appenders.Add(ap, appender);
         }
 
@@ -63,7 +63,7 @@ namespace JALRITIA.Logs {
         /// Sets one property on the appender, creating it when it is null. Unknown property names
         /// leave it unchanged.
         /// </summary>
-        private static Appender SetP(Appender appender, string p, string value) {
+        private static Appender SetProperty(Appender appender, string p, string value) {
             switch (p) {
                 case "type": {
                         string[] type = value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
